@@ -32,7 +32,7 @@ namespace ZaniFalseSon
                 new BoneTransformation("FSArmature/Root/Hips/Spine1/Spine2/Spine3/SpineEnd/L_Clav/L_Upperarm/L_Forearm/L_Hand/L_Middle_01", new Vector3(1f, 0.8f, 1f), Vector3.zero, null),
                 new BoneTransformation("FSArmature/Root/Hips/Spine1/Spine2/Spine3/SpineEnd/L_Clav/L_Upperarm/L_Forearm/L_Hand/L_Ring_01", new Vector3(1f, 0.8f, 1f), Vector3.zero, null),
                 new BoneTransformation("FSArmature/Root/Hips/Spine1/Spine2/Spine3/SpineEnd/L_Clav/L_Upperarm/L_Forearm/L_Hand/L_Pinky_01", new Vector3(1f, 0.8f, 1f), Vector3.zero, null),
-                new BoneTransformation("FSArmature/Root/Hips/Spine1/Spine2/Spine3/SpineEnd/R_Clav/R_Upperarm", new Vector3(1, 0.95f, 1), new Vector3(0.25f, -0.1f, 0.05f), "FSArmature/Root/Hips/Spine1/Spine2/Spine3/SpineEnd"),
+                new BoneTransformation("FSArmature/Root/Hips/Spine1/Spine2/Spine3/SpineEnd/R_Clav/R_Upperarm", new Vector3(1, 0.95f, 1), new Vector3(0.25f, -0.2f, 0.05f), "FSArmature/Root/Hips/Spine1/Spine2/Spine3/SpineEnd"),
                 new BoneTransformation("FSArmature/Root/Hips/Spine1/Spine2/Spine3/SpineEnd/R_Clav/R_Upperarm/R_Forearm", new Vector3(1, 0.704f, 1), Vector3.zero, null),
                 new BoneTransformation("FSArmature/Root/Hips/Spine1/Spine2/Spine3/SpineEnd/R_Clav/R_Upperarm/R_Forearm/R_Hand", new Vector3(0.67f, 1, 0.67f), new Vector3(0, 0.45f, 0), "FSArmature/Root/Hips/Spine1/Spine2/Spine3/SpineEnd/R_Clav/R_Upperarm/R_Forearm"),
                 new BoneTransformation("FSArmature/Root/Hips/Spine1/Spine2/Spine3/SpineEnd/R_Clav/R_Upperarm/R_Forearm/R_Hand/R_Thumb_01", new Vector3(1f, 0.8f, 1f), Vector3.zero, null),

@@ -171,5 +171,7 @@ public class PluginTests
         Assert.Equal(new Vector3(1, 0.704f, 1), bodyForearm.localScale);
         Assert.Equal(new Vector3(1, 0.704f, 1), displayForearm.localScale);
         Assert.Same(body.transform.Find("FSArmature/Root/Hips/Spine1/Spine2/Spine3/SpineEnd"), bodyForearm.parent.parent);
+        var left = bodyForearm.parent.localPosition;
+        Assert.Equal(new Vector3(-left.x, left.y, -left.z), body.transform.Find("FSArmature/Root/Hips/Spine1/Spine2/Spine3/SpineEnd/R_Upperarm").localPosition);
     }
 }
