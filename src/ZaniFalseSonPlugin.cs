@@ -322,9 +322,9 @@ namespace ZaniFalseSon
                             c.newBones.Add(chest);
                             // Child 4 splits into three chains at r13, at indexes 0, 1 and 2,
                             // which the blocks below walk in turn.
-                            var capeparent = Helpers.GetChild(chest, 4, out  var idk);
+                            var capeparent = Helpers.GetChild(chest, 4, out var cape1);
                             c.newBones.Add(capeparent);
-                            var cape2 = Helpers.GetChild(idk, 0, out var cape3);
+                            var cape2 = Helpers.GetChild(cape1, 0, out var cape3);
                             c.newBones.Add(cape2);
                             var cape4 = Helpers.GetChild(cape3, 0, out var cape5);
                             c.newBones.Add(cape4);
@@ -340,7 +340,7 @@ namespace ZaniFalseSon
                             c.newBones.Add(r8);
                             var r120 = Helpers.GetChild(r9, 0, out var r121);
                             c.newBones.Add(r120);
-                            var r10 = Helpers.GetChild(idk, 1, out var r11);
+                            var r10 = Helpers.GetChild(cape1, 1, out var r11);
                             c.newBones.Add(r10);
                             var r12 = Helpers.GetChild(r11, 0, out var r13);
                             c.newBones.Add(r12);
@@ -382,8 +382,8 @@ namespace ZaniFalseSon
                             c.newBones.Add(r46);
                             var r48 = Helpers.GetChild(r47 , 0, out var r49);
                             c.newBones.Add(r48);
-                            var s50 = Helpers.GetChild(r13, 2, out var r51);
-                            c.newBones.Add(s50);
+                            var r50 = Helpers.GetChild(r13, 2, out var r51);
+                            c.newBones.Add(r50);
                             var r124 = Helpers.GetChild(r51, 0, out var r125);
                             c.newBones.Add(r124);
                             var r126 = Helpers.GetChild(r125, 0, out var r127);
@@ -410,8 +410,8 @@ namespace ZaniFalseSon
                             c.newBones.Add(r54);
                             var r56 = Helpers.GetChild(r55, 0, out var r57);
                             c.newBones.Add(r56);
-                            var s58 = Helpers.GetChild(r57, 0, out var r59);
-                            c.newBones.Add(s58);
+                            var r58 = Helpers.GetChild(r57, 0, out var r59);
+                            c.newBones.Add(r58);
                             var r60 = Helpers.GetChild(r59, 0, out var r61);
                             c.newBones.Add(r60);
                             var r62 = Helpers.GetChild(r61, 0, out var r63);
@@ -430,8 +430,8 @@ namespace ZaniFalseSon
                             c.newBones.Add(r74);
                             var r76 = Helpers.GetChild(r75, 0, out var r77);
                             c.newBones.Add(r76);
-                            var s78 = Helpers.GetChild(r77 , 0, out var r79);
-                            c.newBones.Add(s78);
+                            var r78 = Helpers.GetChild(r77 , 0, out var r79);
+                            c.newBones.Add(r78);
                             var r80 = Helpers.GetChild(r79, 0, out var r81);
                             c.newBones.Add(r80);
                             var r82 = Helpers.GetChild(r81, 0, out var r83);
@@ -501,8 +501,8 @@ namespace ZaniFalseSon
                             c.newBones.Add(r98);
                             var r100 = Helpers.GetChild(r99, 0, out var r101);
                             c.newBones.Add(r100);
-                            var s102 = Helpers.GetChild(r101, 0, out var r103);
-                            c.newBones.Add(s102);
+                            var r102 = Helpers.GetChild(r101, 0, out var r103);
+                            c.newBones.Add(r102);
                             var r104 = Helpers.GetChild(r103, 0, out var r105);
                             c.newBones.Add(r104);
                             var r106 = Helpers.GetChild(r105, 0, out var r107);
@@ -540,14 +540,14 @@ namespace ZaniFalseSon
                             // The head prefab has twelve children, 0 to 11. All of them are
                             // visited, in the order 4, 2, 9, 10, 11, 5, 6, 7, 8, 1, 0, 3, so any
                             // child added to HeadAdditions.prefab needs its own chain here.
-                            var mask1 = Helpers.GetChild(head, 4, out var idk);
+                            var mask1 = Helpers.GetChild(head, 4, out var mask2);
                             c.newBones.Add(mask1);
-                            var mask2 = Helpers.GetChild(idk, 0, out var idk1);
-                            c.newBones.Add(mask2);
-                            var mask3 = Helpers.GetChild(idk1, 0, out var idk2);
-                            c.newBones.Add(mask3); 
-                            var mask4 = Helpers.GetChild(idk2, 0, out var idk3);
-                            c.newBones.Add(mask4);
+                            var mask3 = Helpers.GetChild(mask2, 0, out var mask4);
+                            c.newBones.Add(mask3);
+                            var mask5 = Helpers.GetChild(mask4, 0, out var mask6);
+                            c.newBones.Add(mask5); 
+                            var mask7 = Helpers.GetChild(mask6, 0, out var mask8);
+                            c.newBones.Add(mask7);
                             var chest1 = Helpers.GetChild(head, 2, out var chest2);
                             c.newBones.Add(chest1);
                             var chest3 = Helpers.GetChild(chest2, 0, out var chest4);
