@@ -797,9 +797,9 @@ namespace ZaniFalseSon
 
                 var mdl = modelLocator.modelTransform.gameObject;
 
-                // The cast uses Unity's bool operator, so a destroyed model counts as missing just
+                // The check uses Unity's bool operator, so a destroyed model counts as missing just
                 // as null does.
-                var skinController = (bool)mdl ? mdl.GetComponent<ModelSkinController>() : null;
+                var skinController = mdl ? mdl.GetComponent<ModelSkinController>() : null;
 
                 if (!skinController)
                 {
